@@ -635,7 +635,7 @@ public class MainGameScript : MonoBehaviour {
 					HOTween.To(hit2.transform,1.1f,parms);
 					StartCoroutine(stopParticle(hit2,1.1f));
 				}
-				StartCoroutine(newjewel.moveComplete());
+				StartCoroutine(newjewel.moveComplete(1.2f));
 				yield return new WaitForSeconds(0.01f);
 			}
 		}
@@ -2175,7 +2175,7 @@ public class MainGameScript : MonoBehaviour {
 					HOTween.To(hit2.transform,1.1f,parms);
 					StartCoroutine(stopParticle(hit2,1.1f));
 				}
-				StartCoroutine(newjewel.moveComplete());
+				StartCoroutine(newjewel.moveComplete(1.2f));
 				yield return new WaitForSeconds(0.01f);
 			}
 		}

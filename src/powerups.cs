@@ -45,7 +45,7 @@ public class powerups : MonoBehaviour {
 		if(mgs.getIsLose()){return;}
 		if(mgs.getLockJewel()){return;}
 		if(mgs.getPuLock()){return;}
-		if(mgs.getPuType()!=MainGameScript.puType.none){return;}
+		if(mgs.getPuType()!=powerups.puType.none){return;}
 
 
 			switch(theType)

@@ -1,0 +1,61 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test plays in a fresh engine with its own temporary config folder.</summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string config;
+
+	protected GameTest()
+	{
+		config = Directory.CreateTempSubdirectory("game-test").FullName;
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Engine.Reset();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(config, true);
+	}
+
+	/// <summary>The game's save folder, as fs makes it.</summary>
+	protected static string SaveDir
+	{
+		get
+		{
+			fs f = new fs();
+			f.createLoc();
+			return (string)typeof(fs).GetField("saveLoc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+		}
+	}
+
+	protected static void SaveOptions(float music, float sound, int fullscreen, int zen = 0, int hint = 1)
+	{
+		fs f = new fs();
+		f.createLoc();
+		f.setMusicVol(music); f.setSoundVol(sound); f.setFullScreen(fullscreen); f.setZen(zen); f.setHint(hint);
+		f.setOptions();
+	}
+
+	/// <summary>Starts the game at splash, as the host does, then goes to the scene as the game would.</summary>
+	protected static void Open(string scene)
+	{
+		Scenes.Start("splash");
+		if (scene == "splash") return;
+		Application.LoadLevel(scene);
+		Engine.Step();
+	}
+
+	/// <summary>A typed host command: wait, click, enter, type, toggle, slide.</summary>
+	protected static void Do(string command) { Program.Command(command); }
+
+	protected static T Root<T>() where T : class { return Scenes.Root as T; }
+}
