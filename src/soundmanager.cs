@@ -42,8 +42,7 @@ public class soundmanager : MonoBehaviour {
 	public AudioSource match7;
 	
 	/// <summary>
-	/// Clips not set here (pu2, pu3, pu4) keep whatever volume they already had. Louder clips are
-	/// scaled down, so 0.35 times 0.8 gives 0.28 for cascade.
+	/// Louder clips are scaled down, so 0.35 times 0.8 gives 0.28 for cascade.
 	/// </summary>
 	public void setSfxVolume(float vol)
 	{
@@ -58,6 +57,9 @@ public class soundmanager : MonoBehaviour {
 		jewel_click.volume = vol;
 		jewel_fall.volume = 0.4f*vol;
 		pu1.volume = vol;
+		pu2.volume = vol;
+		pu3.volume = vol;
+		pu4.volume = vol;
 		pusmall_charge.volume = vol;
 		pusmall_click.volume = vol;
 		pusmall_ready.volume = vol;
