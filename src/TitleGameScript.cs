@@ -84,6 +84,7 @@ public class TitleGameScript : MonoBehaviour {
 		StartCoroutine(animateSky());
 		yield return new WaitForSeconds(1);
 
+		fs.getOptions();
 		soundmanager.Instance.setMusicVolume(fs.getMusicVol());
 		soundmanager.Instance.setSfxVolume(fs.getSoundVol());
 

@@ -45,6 +45,19 @@ public abstract class GameTest : IDisposable
 		f.setOptions();
 	}
 
+	/// <summary>A saved player, made current, with the given level, coins and score.</summary>
+	protected static fs Player(string name, int coins = 0, int level = 0, int score = 0)
+	{
+		fs f = new fs();
+		f.createLoc();
+		f.setPlayer(name);
+		f.createPlayer();
+		f.saveLevel(level, coins, score);
+		return f;
+	}
+
+	protected static string Saved(string file) { return File.ReadAllText(Path.Combine(SaveDir, file)); }
+
 	/// <summary>Starts the game at splash, as the host does, then goes to the scene as the game would.</summary>
 	protected static void Open(string scene)
 	{

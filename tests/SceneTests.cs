@@ -70,20 +70,10 @@ public class EndingTests : GameTest
 
 public class MansionTests : GameTest
 {
-	static fs Player(int coins)
-	{
-		fs f = new fs();
-		f.createLoc();
-		f.setPlayer("Ann");
-		f.createPlayer();
-		f.saveLevel(0, coins, 0);
-		return f;
-	}
-
 	[Fact]
 	public void OkBuildsTheFirstBuildingAndPaysForIt()
 	{
-		fs f = Player(120);
+		fs f = Player("Ann", 120);
 		Open("mansion");
 		buildScript b = Root<buildScript>();
 		Do("wait 0.1");
@@ -101,7 +91,7 @@ public class MansionTests : GameTest
 	[Fact]
 	public void ShortOfCoinsOkBuildsNothing()
 	{
-		fs f = Player(30);
+		fs f = Player("Ann", 30);
 		Open("mansion");
 		Do("wait 0.1");
 		Do("click btnOk");
@@ -114,7 +104,7 @@ public class MansionTests : GameTest
 	[Fact]
 	public void NoClosesTheOfferAndExitGoesToMap()
 	{
-		Player(120);
+		Player("Ann", 120);
 		Open("mansion");
 		buildScript b = Root<buildScript>();
 		Do("wait 0.1");
