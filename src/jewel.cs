@@ -579,8 +579,8 @@ public class jewel : MonoBehaviour {
 					if (first.getVariant () == jewelVariant.item) {
 						mg.reduceItemWin (first);
 					} else {
-						// The effect is spawned at this jewel's position, not at first's position.
-						ParticleSystem fx = (ParticleSystem) GameObject.Instantiate (matchfx, transform.position + new Vector3 (0f, 0f, -1f), transform.rotation);
+						// The effect is spawned at first's position, where the stone leaves the board.
+						ParticleSystem fx = (ParticleSystem) GameObject.Instantiate (matchfx, first.transform.position + new Vector3 (0f, 0f, -1f), transform.rotation);
 						Destroy(fx.gameObject, 2f);
 						StartCoroutine(mg.destroyStone (first));
 					}

@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
 		config = Directory.CreateTempSubdirectory("game-test").FullName;
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Application.dataPath = AppContext.BaseDirectory + "data";
 		Engine.Reset();
 	}
 
