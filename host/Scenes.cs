@@ -20,7 +20,7 @@ public static class Scenes
 	{
 		"jewels", "tiles", "baseText", "fntFontastique", "txtEffectStart", "txtEffectEnd", "txtEffectTimeup",
 		"frozenSprite", "matchfx", "map_fx", "result_fxBase", "sparkles_fxBase", "pufull_fx", "pumissile_fxbase",
-		"cascade_fxbase", "amulethit_fxbase", "amulethit2_fxbase", "jewelstart_fxbase", "item_fxbase",
+		"cascade_fxbase", "amulet_fxbase", "amulethit_fxbase", "amulethit2_fxbase", "jewelstart_fxbase", "item_fxbase",
 		"matchblue_fxbase", "matchred_fxbase", "matchstone_fxbase", "matchfrozen_fxbase",
 		"pu1_fxBase", "pu2_fxBase", "pu3_fxBase", "pu4_fxBase",
 	};

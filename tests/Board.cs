@@ -101,6 +101,12 @@ public static class Board
 
 	public static jewel At(int x, int y) { return Tiles[x, y].getJewel(); }
 
+	public static void Click(int x, int y)
+	{
+		Vector3 p = At(x, y).transform.position;
+		Program.Command($"click {p.x} {p.y}");
+	}
+
 	/// <summary>Clicks the first jewel and moves the pointer onto the second, as a player drags.</summary>
 	public static void Drag((int, int) from, (int, int) to)
 	{

@@ -57,6 +57,17 @@ public abstract class GameTest : IDisposable
 		return f;
 	}
 
+	/// <summary>Ann's build file with the given power-up stock.</summary>
+	protected static void Stock(int pu2, int pu3, int pu4)
+	{
+		fs f = new fs();
+		f.createLoc();
+		f.setPlayer("Ann");
+		f.getBuild();
+		f.setPu2(pu2); f.setPu3(pu3); f.setPu4(pu4);
+		f.saveBuild();
+	}
+
 	protected static string Saved(string file) { return File.ReadAllText(Path.Combine(SaveDir, file)); }
 
 	/// <summary>Starts the game at splash, as the host does, then goes to the scene as the game would.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 public class LevelTests : GameTest
 {
 	/// <summary>A saved player at the given level (the save holds level-1), then the level scene up to open input.</summary>
-	static MainGameScript Level(int level, bool testData, int coins = 0, int score = 0)
+	internal static MainGameScript Level(int level, bool testData, int coins = 0, int score = 0)
 	{
 		Player("Ann", coins, level - 1, score);
 		if (testData) Application.dataPath = Path.Combine(AppContext.BaseDirectory, "testdata");
@@ -18,12 +18,12 @@ public class LevelTests : GameTest
 	}
 
 	/// <summary>Waits for the result panel to count up and its close button to take clicks.</summary>
-	static void Result(MainGameScript g)
+	internal static void Result(MainGameScript g)
 	{
 		for (int i = 0; i < 80 && (g.taskwindow.txtResult.text == "" || g.taskwindow.btnClose.gameObject.layer == 2); i++) Do("wait 0.5");
 	}
 
-	static string Banner() { return Engine.Objects.Select(o => o.GetComponent<EffectManager>()).LastOrDefault(e => e && e.Text != "")?.Text; }
+	internal static string Banner() { return Engine.Objects.Select(o => o.GetComponent<EffectManager>()).LastOrDefault(e => e && e.Text != "")?.Text; }
 
 	[Fact]
 	public void LevelStartsFromItsFilesAndSettings()
@@ -36,6 +36,7 @@ public class LevelTests : GameTest
 		Assert.Equal(jewel.jewelVariant.stone, Board.At(3, 7).getVariant());
 		Assert.Equal(jewel.jewelVariant.frozen, Board.At(8, 2).getVariant());
 		Assert.Equal(1, g.getPu1Jewelno());
+		Assert.Equal(("1", "1", "1"), (g.txtpu2.text, g.txtpu3.text, g.txtpu4.text));
 		Assert.True(Board.Settled());
 		Assert.False(Board.AnyRun());
 		Assert.False(g.getLockJewel());
@@ -102,7 +103,10 @@ public class LevelTests : GameTest
 	[Fact]
 	public void ClearingTheGoalItemsWinsSavesAndGoesToTheMansion()
 	{
+		Stock(1, 0, 0);
 		MainGameScript g = Level(1, true, 50, 100);
+		Do("click thePu2");
+		Board.Click(0, 10);
 		Board.PlayUntil(() => g.getIsWin(), 80, (5, 9));
 		Assert.True(g.getIsWin());
 		Do("wait 4");
@@ -119,7 +123,7 @@ public class LevelTests : GameTest
 		Assert.Equal("mansion", Scenes.Current);
 		Assert.Equal($"1\n{50 + coins}\n{total}\n", Saved("Ann.dat"));
 		Assert.Contains($"Ann,{total}", Saved("highscore.dat"));
-		Assert.True(File.Exists(Path.Combine(SaveDir, "buildAnn.dat")));
+		Assert.StartsWith("0\n0\n0\n", Saved("buildAnn.dat"));
 	}
 
 	[Fact]
