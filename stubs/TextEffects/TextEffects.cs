@@ -5,7 +5,7 @@ using UnityEngine;
 public class EffectManager : MonoBehaviour
 {
 	public string Text = string.Empty;
-	public bool playing;
+	bool playing;
 	public void PlayAnimation() { PlayAnimation(0); }
 	public void PlayAnimation(float delay) { playing = true; }
 	public void ResetAnimation() { playing = false; }
@@ -14,8 +14,8 @@ public class EffectManager : MonoBehaviour
 public class EMTransition : MonoBehaviour
 {
 	public float duration = 1.5f;
-	public bool flipped;
-	public int plays;
+	bool flipped;
+	int plays;
 	public void Play() { plays++; }
 	public void SetFlipCurve() { flipped = !flipped; }
 }

@@ -76,7 +76,7 @@ namespace UnityEngine
 
 	public static class Cursor
 	{
-		public static Texture2D texture;
+		static Texture2D texture;
 		public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) { texture = tex; }
 	}
 
@@ -110,7 +110,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
+		readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
 		public void SetTexture(string propertyName, Texture2D texture) { textures[propertyName] = texture; }
 	}
 
@@ -152,7 +152,7 @@ namespace UnityEngine
 
 	public class ParticleEmitter : Component
 	{
-		public int emitted;
+		int emitted;
 		public void Emit() { emitted++; }
 	}
 }

@@ -23,12 +23,12 @@ public class tk2dSprite : MonoBehaviour
 {
 	string spriteName;
 	public Color color = Color.white;
-	public tk2dSpriteCollectionData Collection;
+	tk2dSpriteCollectionData collection;
 
 	public tk2dSpriteDefinition CurrentSprite { get { return new tk2dSpriteDefinition { name = spriteName ?? gameObject.name }; } }
 	public void SetSprite(string name) { spriteName = name; }
 	public void SetSprite(int spriteId) { spriteName = "sprite" + spriteId; }
-	public void SetSprite(tk2dSpriteCollectionData collection, string name) { Collection = collection; spriteName = name; }
+	public void SetSprite(tk2dSpriteCollectionData collection, string name) { this.collection = collection; spriteName = name; }
 }
 
 public class tk2dClippedSprite : tk2dSprite
@@ -38,9 +38,9 @@ public class tk2dClippedSprite : tk2dSprite
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	public string clip = string.Empty;
-	public bool playing;
-	public int frame;
+	string clip = string.Empty;
+	bool playing;
+	int frame;
 	public void Play() { playing = true; }
 	public void Play(string name) { clip = name; playing = true; }
 	public bool IsPlaying(string name) { return playing && clip == name; }
@@ -58,7 +58,7 @@ public class tk2dTextMesh : MonoBehaviour
 public class tk2dUITextInput : MonoBehaviour
 {
 	public string Text = string.Empty;
-	public bool focused;
+	bool focused;
 	public void SetFocus(bool focus) { focused = focus; }
 }
 
