@@ -259,7 +259,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			GameObject dst = new GameObject(src.name + (src.transform.parent == null || map.Count == 0 ? "(Clone)" : ""));
+			GameObject dst = new GameObject(src.name + (map.Count == 0 ? "(Clone)" : ""));
 			dst.layer = src.layer;
 			dst.activeSelf = src.activeSelf;
 			map[src] = dst;
