@@ -11,6 +11,16 @@ public class TitleTests : GameTest
 		return Root<TitleGameScript>();
 	}
 
+	/// <summary>Two saved players and the title's profile list open.</summary>
+	static TitleGameScript ProfileList()
+	{
+		Player("Ann"); Player("Bob");
+		TitleGameScript t = Title();
+		Do("click changeprofile");
+		Do("wait 1.1");
+		return t;
+	}
+
 	static bool Clickable(Component c) { return c.gameObject.layer != 2; }
 
 	[Fact]
@@ -75,10 +85,7 @@ public class TitleTests : GameTest
 	[Fact]
 	public void ProfileListPicksAPlayerOrOpensTheNewPlayerDialog()
 	{
-		Player("Ann"); Player("Bob");
-		TitleGameScript t = Title();
-		Do("click changeprofile");
-		Do("wait 1.1");
+		TitleGameScript t = ProfileList();
 		profile p = t.theProfile;
 		Assert.Equal(new[] { "Ann", "Bob", "New Player", "New Player", "New Player" },
 			new[] { p.player1.desc.text, p.player2.desc.text, p.player3.desc.text, p.player4.desc.text, p.player5.desc.text });
@@ -96,10 +103,7 @@ public class TitleTests : GameTest
 	[Fact]
 	public void DeletingAProfileAsksFirst()
 	{
-		Player("Ann"); Player("Bob");
-		TitleGameScript t = Title();
-		Do("click changeprofile");
-		Do("wait 1.1");
+		TitleGameScript t = ProfileList();
 		Do("click theProfile.player1.btnDel");
 		Assert.Equal("Delete player profile?", Scenes.Find<confirm>("confirm").descr.text);
 		Do("click confirm.btnNo");
