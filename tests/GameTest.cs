@@ -79,6 +79,12 @@ public abstract class GameTest : IDisposable
 		Engine.Step();
 	}
 
+	/// <summary>Runs game time in half seconds until done() or the given seconds have passed.</summary>
+	protected static void WaitUntil(Func<bool> done, float most)
+	{
+		for (float t = 0; t < most && !done(); t += 0.5f) Do("wait 0.5");
+	}
+
 	/// <summary>A typed host command: wait, click, enter, type, toggle, slide.</summary>
 	protected static void Do(string command) { Program.Command(command); }
 

@@ -80,7 +80,7 @@ public class LevelHelperTests : GameTest
 		Vector3 start = g.hintJewel.transform.position;
 		Do("wait 24");
 		Assert.Equal(start, g.hintJewel.transform.position);
-		for (int i = 0; i < 40 && g.hintJewel.transform.position == start; i++) Do("wait 0.5");
+		WaitUntil(() => g.hintJewel.transform.position != start, 20);
 		Vector3 p = g.hintJewel.transform.position;
 		Assert.Contains(Engine.Objects, o => o.GetComponent<jewel>() && (o.transform.position - p).sqrMagnitude < 2.5f * 2.5f);
 	}
@@ -92,12 +92,12 @@ public class LevelHelperTests : GameTest
 		Stock(1, 0, 0);
 		Application.dataPath = Path.Combine(System.AppContext.BaseDirectory, "testdata");
 		MainGameScript g = LevelTests.Level(2, true);
-		for (int i = 0; i < 100 && g.hintJewel.transform.position != new Vector3(-18.6f, -33, -3); i++) Do("wait 0.5");
+		WaitUntil(() => g.hintJewel.transform.position == new Vector3(-18.6f, -33, -3), 50);
 		Assert.Equal(new Vector3(-18.6f, -33, -3), g.hintJewel.transform.position);
 		Do("wait 2");
 		Do("click thePu2");
 		Board.Click(4, 10);
-		for (int i = 0; i < 120 && g.txtnomore.transform.position != new Vector3(0, 0, -4); i++) Do("wait 0.5");
+		WaitUntil(() => g.txtnomore.transform.position == new Vector3(0, 0, -4), 60);
 		Assert.Equal(new Vector3(0, 0, -4), g.txtnomore.transform.position);
 		jewel item = Board.At(5, 10);
 		Do("wait 4");

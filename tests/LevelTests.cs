@@ -20,7 +20,7 @@ public class LevelTests : GameTest
 	/// <summary>Waits for the result panel to count up and its close button to take clicks.</summary>
 	internal static void Result(MainGameScript g)
 	{
-		for (int i = 0; i < 80 && (g.taskwindow.txtResult.text == "" || g.taskwindow.btnClose.gameObject.layer == 2); i++) Do("wait 0.5");
+		WaitUntil(() => g.taskwindow.txtResult.text != "" && g.taskwindow.btnClose.gameObject.layer != 2, 40);
 	}
 
 	internal static string Banner() { return Engine.Objects.Select(o => o.GetComponent<EffectManager>()).LastOrDefault(e => e && e.Text != "")?.Text; }

@@ -51,7 +51,7 @@ public class MapTests : GameTest
 		List<string> lines = new List<string>();
 		for (int step = 0; step < 6; step++)
 		{
-			for (int w = 0; w < 10 && m.textbox.gameObject.layer == 2; w++) Do("wait 0.5");
+			WaitUntil(() => m.textbox.gameObject.layer != 2, 5);
 			lines.Add(m.thetext.Text);
 			Do("click textbox");
 		}
