@@ -56,6 +56,22 @@ public class TitleTests : GameTest
 	}
 
 	[Fact]
+	public void NewPlayerIsSavedInAConfigFolderThatDidNotExistYet()
+	{
+		string home = Path.Combine(config, "new");
+		System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+		Title();
+		Do("click btnPlay");
+		Do("wait 1");
+		Do("type theNewplayer.txtName Ann");
+		Do("click theNewplayer.btnOk");
+		Do("click theNewplayer.btnRelaxed");
+		Do("wait 2.1");
+		Assert.Equal("map", Scenes.Current);
+		Assert.Equal("0\n0\n0\n", File.ReadAllText(Assert.Single(Directory.GetFiles(home, "Ann.dat", SearchOption.AllDirectories))));
+	}
+
+	[Fact]
 	public void BadOrTakenNamesAreRefused()
 	{
 		Player("Ann");

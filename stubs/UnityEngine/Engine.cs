@@ -36,6 +36,8 @@ namespace UnityEngine
 			batch = 0; time = 0; frame = 0; levelToLoad = null; QuitRequested = false;
 			Time.timeScale = 1; Time.deltaTime = 0;
 			Screen.Reset();
+			// The engine's platform always has the user's config folder; saves go beneath it.
+			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
 			PlayerPrefs.Reload();
 		}
 
