@@ -16,8 +16,8 @@ public class LevelHelperTests : GameTest
 		Assert.Equal(0, g.thePu1.gameObject.layer);
 		Do("click thePu1");
 		Assert.Equal(powerups.puType.pu1, g.getPuType());
-		jewel[] block = { Board.At(4, 4), Board.At(5, 5), Board.At(6, 6), Board.At(4, 6) };
-		Board.Click(5, 5);
+		jewel[] block = { Board.At(1, 4), Board.At(2, 5), Board.At(3, 6), Board.At(1, 6) };
+		Board.Click(2, 5);
 		Assert.Equal(powerups.puType.none, g.getPuType());
 		Do("wait 2");
 		Assert.All(block, j => Assert.False(j));
