@@ -129,8 +129,11 @@ public class LevelTests : GameTest
 	[Fact]
 	public void WinningTheLastLevelEndsTheGameWithoutSaving()
 	{
+		Stock(1, 0, 0);
 		MainGameScript g = Level(60, true);
-		Board.PlayUntil(() => g.getIsWin(), 400, (0, 9), (1, 9), (2, 9), (8, 9), (9, 9), (10, 9), (1, 10), (2, 10), (8, 10), (9, 10));
+		Do("click thePu2");
+		Board.Click(5, 9);
+		WaitUntil(() => g.getIsWin(), 20);
 		Assert.True(g.getIsWin());
 		Result(g);
 		Do("click taskwindow.btnClose");
