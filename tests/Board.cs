@@ -62,8 +62,8 @@ public static class Board
 		return best;
 	}
 
-	/// <summary>Drags between orthogonal neighbours that make a run (whose longest is runLength, if given;
-	/// covering the target, if given), or that make none when wantRun is false.</summary>
+	/// <summary>Drags between orthogonal neighbours that make a run (clearing exactly runLength jewels, the cells
+	/// Run gathered, if given; covering the target, if given), or that make none when wantRun is false.</summary>
 	public static List<((int, int), (int, int))> FindSwaps(bool wantRun = true, int runLength = 0, (int, int)? target = null)
 	{
 		List<((int, int), (int, int))> found = new List<((int, int), (int, int))>();
@@ -77,7 +77,7 @@ public static class Board
 					List<(int, int)> cells = new List<(int, int)>();
 					int run = Math.Max(Run(t, x, y, cells), Run(t, x2, y2, cells));
 					(t[x, y], t[x2, y2]) = (t[x2, y2], t[x, y]);
-					bool ok = wantRun ? run > 0 && (runLength == 0 || run == runLength) && (target == null || cells.Contains(target.Value)) : run == 0;
+					bool ok = wantRun ? run > 0 && (runLength == 0 || cells.Count == runLength) && (target == null || cells.Contains(target.Value)) : run == 0;
 					if (ok) found.Add(((x, y), (x2, y2)));
 				}
 		return found;
