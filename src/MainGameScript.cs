@@ -221,7 +221,7 @@ public class MainGameScript : MonoBehaviour {
 		TweenParms parms=new TweenParms().Prop("position",thePu1.transform.position+new Vector3(0f,0f,-1f)).Ease(EaseType.EaseOutBack,1f);
 		HOTween.To(missiles.transform,2f,parms);
 		StartCoroutine(afterpowerup());
-		Destroy(missiles,3f);
+		Destroy(missiles.gameObject,3f);
 
 	}
 
@@ -725,7 +725,7 @@ public class MainGameScript : MonoBehaviour {
 									tmpJewel.getSequence().Kill();
 
 									if(distance<=5)
-										tmpJewel.moveTo(tmpTile,0.2f);
+										StartCoroutine(tmpJewel.moveTo(tmpTile,0.2f));
 									else if(distance<=15) {
 										tmpJewel.setBounce();
 										StartCoroutine(tmpJewel.moveTo(tmpTile,0.4f));
@@ -842,10 +842,10 @@ public class MainGameScript : MonoBehaviour {
 								createMatch5(board[i,j].getJewel(),board[i,j+1].getJewel(),
 								             board[i,j+2].getJewel(),board[i,j+3].getJewel(),board[i,j+4].getJewel(),true);
 								// Skipping past the run stops the same jewels from being queued
-								// again at a smaller size. The loop's own j++ also skips the cell
-								// right after the run, and matchjewels.Contains prevents
-								// duplicates.
-								j+=5;
+								// again at a smaller size. With the loop's own j++ the scan goes on
+								// at the cell right after the run, and matchjewels.Contains
+								// prevents duplicates.
+								j+=4;
 								if(!adaMatch) adaMatch=true;
 							}
 					}
@@ -869,7 +869,7 @@ public class MainGameScript : MonoBehaviour {
 							|| board[i,j+3].getJewel().getVariant()==jewel.jewelVariant.frozen){
 								createMatch4(board[i,j].getJewel(),board[i,j+1].getJewel(),
 									board[i,j+2].getJewel(),board[i,j+3].getJewel(),true);
-								j+=4;
+								j+=3;
 								if(!adaMatch) adaMatch=true;
 							}
 					}
@@ -889,7 +889,7 @@ public class MainGameScript : MonoBehaviour {
 							|| board[i,j+2].getJewel().getVariant()==jewel.jewelVariant.frozen){
 								createMatch3(board[i,j].getJewel(),board[i,j+1].getJewel(),
 								             board[i,j+2].getJewel(),true);
-								j+=3;
+								j+=2;
 							}
 					}
 				}
@@ -919,7 +919,7 @@ public class MainGameScript : MonoBehaviour {
 							|| board[j+4,i].getJewel().getVariant()==jewel.jewelVariant.frozen) {
 								createMatch5(board[j,i].getJewel(),board[j+1,i].getJewel(),
 								             board[j+2,i].getJewel(),board[j+3,i].getJewel(),board[j+4,i].getJewel(),false);
-								j+=5;
+								j+=4;
 								if(!adaMatch) adaMatch=true;
 							}
 					}
@@ -943,7 +943,7 @@ public class MainGameScript : MonoBehaviour {
 							|| board[j+3,i].getJewel().getVariant()==jewel.jewelVariant.frozen) {
 								createMatch4(board[j,i].getJewel(),board[j+1,i].getJewel(),
 								             board[j+2,i].getJewel(),board[j+3,i].getJewel(),false);
-								j+=4;
+								j+=3;
 								if(!adaMatch) adaMatch=true;
 							}
 					}
@@ -963,7 +963,7 @@ public class MainGameScript : MonoBehaviour {
 							|| board[j+2,i].getJewel().getVariant()==jewel.jewelVariant.frozen){
 								createMatch3(board[j,i].getJewel(),board[j+1,i].getJewel(),
 								             board[j+2,i].getJewel(),false);
-								j+=3;
+								j+=2;
 							}
 					}
 				}
@@ -2047,7 +2047,7 @@ public class MainGameScript : MonoBehaviour {
 						yield return new WaitForSeconds(2f);
 						hintJewel.transform.position=new Vector3(0f,-40f,0);
 						hintJewel.Stop();
-					}else if(amuletcnt==amuletfull && theAmulet.gameObject.layer==2) {
+					}else if(amuletcnt==amuletfull && theAmulet.gameObject.layer==0) {
 						hintJewel.transform.rotation=Quaternion.Euler(new Vector3(0,0,180));
 						hintJewel.transform.position=new Vector3(-9f,-30,-3);
 						yield return new WaitForSeconds(2f);

@@ -1172,7 +1172,7 @@ public class MapGameScript : MonoBehaviour {
 				if (i>currLevel) {
 					// The Quaternion is built from raw components (270,0,0,0), not from Euler
 					// angles, so Unity normalises it when it's used.
-					ParticleSystem fx = Instantiate(map_fx, lvl.transform.position + new Vector3(0,0,-1), new Quaternion(270, 0, 0,0)) as ParticleSystem;
+					ParticleSystem fx = Instantiate(map_fx, lvl.transform.position + new Vector3(0,0,-1), Quaternion.Euler(270, 0, 0)) as ParticleSystem;
 		        	fx.Play();
 					yield return new WaitForSeconds(0.03f);
 				}

@@ -485,10 +485,11 @@ public class fs : MonoBehaviour {
 		bool ada = false;
 		int x = 0;
 		string[] s;
-		// Holds five entries; a sixth distinct player in the file throws.
+		// A saved file resizes this to its entries plus one for a new player.
 		string[] highs = new string[5];
 		if (File.Exists (file)) {
 			s = File.ReadAllLines(file);
+			highs = new string[s.Length+1];
 				
 			foreach (string a in s)
 			{

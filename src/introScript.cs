@@ -226,6 +226,8 @@ public class introScript : MonoBehaviour {
 	
 	public IEnumerator LoadMap()
 	{	
+		// Ends the running Start sequence, so no later narration or subtitle starts.
+		StopAllCoroutines();
 		// fs is created in Start. Calling this before Start runs would hit a null fs.
 		soundmanager.Instance.setMusicVolume(fs.getMusicVol());
 		// Stops whichever narration clip is playing so the voice does not carry over into the

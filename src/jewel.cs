@@ -746,7 +746,7 @@ public class jewel : MonoBehaviour {
 		ParticleSystem fx = (ParticleSystem) GameObject.Instantiate (matchfx, transform.position + new Vector3 (0f, 0f, -1f), transform.rotation);
 		Destroy(fx.gameObject, 2f);
 		if (variant == jewelVariant.frozen) {
-			ParticleSystem fxfrozen = (ParticleSystem) GameObject.Instantiate (mg.matchfrozen_fxbase, transform.position + new Vector3 (0f, 0f, -1f), new Quaternion (270f, 0f, 0f, 0f));
+			ParticleSystem fxfrozen = (ParticleSystem) GameObject.Instantiate (mg.matchfrozen_fxbase, transform.position + new Vector3 (0f, 0f, -1f), Quaternion.Euler (270f, 0f, 0f));
 			StartCoroutine (mg.stopParticle (fxfrozen, 1f));
 			Destroy (theFrozenSprite.gameObject);
 		} else if (variant == jewelVariant.stone) {

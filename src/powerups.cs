@@ -234,8 +234,7 @@ public class powerups : MonoBehaviour {
 			if(board[i,posy].getStatus()!=tile.tileStatus.hidden)
 			{
 			jewel thejewel=board[i,posy].getJewel();
-			if(thejewel==null){continue;}
-			if((board[i,posy].getStatus()==tile.tileStatus.open)&&(thejewel.getVariant()!=jewel.jewelVariant.item))
+			if((thejewel!=null)&&(board[i,posy].getStatus()==tile.tileStatus.open)&&(thejewel.getVariant()!=jewel.jewelVariant.item))
 			{
 				mgs.createPuFx(thejewel,4);
 				matchjewels.Add(thejewel);
@@ -243,8 +242,9 @@ public class powerups : MonoBehaviour {
 			}
 
 			}
-			// The column is read with the same index i, which runs up to getTileX.
-			if(board[posx,i].getStatus()!=tile.tileStatus.hidden)
+			// The column is read with the same index i, which runs up to getTileX. The chosen jewel
+			// was taken by the row.
+			if((i!=posy)&&(board[posx,i].getStatus()!=tile.tileStatus.hidden))
 			{
 				jewel thejewel2=board[posx,i].getJewel();
 				if(thejewel2==null){continue;}		

@@ -34,13 +34,18 @@ public class profile : MonoBehaviour {
 		player4.isNew = (players[3]==string.Empty) ? true : false;
 		player5.isNew = (players[4]==string.Empty) ? true : false;
 		
-		// Every delete button is reset to the default layer first, because a slot emptied on an
-		// earlier show keeps layer 2 until reset here.
+		// Every delete button is reset to the default layer and shown first, because a slot emptied
+		// on an earlier show keeps layer 2 and a hidden renderer until reset here.
 		player1.btnDel.gameObject.layer = 0;
 		player2.btnDel.gameObject.layer = 0;
 		player3.btnDel.gameObject.layer = 0;
 		player4.btnDel.gameObject.layer = 0;
 		player5.btnDel.gameObject.layer = 0;
+		player1.btnDel.theSprite.renderer.enabled = true;
+		player2.btnDel.theSprite.renderer.enabled = true;
+		player3.btnDel.theSprite.renderer.enabled = true;
+		player4.btnDel.theSprite.renderer.enabled = true;
+		player5.btnDel.theSprite.renderer.enabled = true;
 		
 		// Layer 2 is Unity's built-in Ignore Raycast layer, so an empty slot's hidden delete
 		// button also stops receiving raycast-based touches.

@@ -101,8 +101,9 @@ public class soundmanager : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-		// The object is kept across level loads. Each new scene with a soundmanager replaces
-		// instance, and the earlier object stays alive too.
+		// The object is kept across level loads. A scene loaded again brings a copy, which
+		// removes itself so the first one keeps playing and taking the settings.
+		if(instance!=null && instance!=this) {Destroy(gameObject); return;}
 		DontDestroyOnLoad(this.gameObject);
 		instance = this;
 	}

@@ -44,7 +44,7 @@ public class taskwindow : MonoBehaviour {
 				baseloc += new Vector3(x,0,0);
 	
 			
-				ParticleSystem p = (ParticleSystem) Instantiate(result_fxBase,baseloc,new Quaternion(270,0,0,0));
+				ParticleSystem p = (ParticleSystem) Instantiate(result_fxBase,baseloc,Quaternion.Euler(270,0,0));
 				Vector3 toLoc = p.transform.position + new Vector3(0,y,0);
 			
 				TweenParms parms = new TweenParms();

@@ -49,6 +49,20 @@ public class LevelHelperTests : GameTest
 	}
 
 	[Fact]
+	public void RowAndColumnPowerUpClearsBothLinesAndTheChosenTileOnce()
+	{
+		Stock(0, 1, 0);
+		MainGameScript g = LevelTests.Level(0, true);
+		jewel[] cross = Enumerable.Range(0, 11).Select(i => Board.At(i, 9)).Concat(Enumerable.Range(0, 11).Select(i => Board.At(0, i))).ToArray();
+		Do("click thePu3");
+		Board.Click(0, 9);
+		Do("wait 3");
+		Assert.All(cross, j => Assert.False(j));
+		Assert.Equal(tile.tileType.blue, g.getBoard()[0, 9].getTileType());
+		Assert.Equal(("1", ""), (g.txtbluecnt.text, g.txtredcnt.text));
+	}
+
+	[Fact]
 	public void FullAmuletFiresMissilesThenRefillsAsItStarted()
 	{
 		MainGameScript g = LevelTests.Level(1, false);

@@ -104,6 +104,7 @@ public class LevelTests : GameTest
 	public void ClearingTheGoalItemsWinsSavesAndGoesToTheMansion()
 	{
 		Stock(1, 0, 0);
+		File.WriteAllText(Path.Combine(SaveDir, "highscore.dat"), "Bo,1\nCy,2\nDi,3\nEd,4\nFay,5\n");
 		MainGameScript g = Level(1, true, 50, 100);
 		Do("click thePu2");
 		Board.Click(0, 10);
@@ -122,7 +123,7 @@ public class LevelTests : GameTest
 		Do("wait 2");
 		Assert.Equal("mansion", Scenes.Current);
 		Assert.Equal($"1\n{50 + coins}\n{total}\n", Saved("Ann.dat"));
-		Assert.Contains($"Ann,{total}", Saved("highscore.dat"));
+		Assert.Equal($"Bo,1\nCy,2\nDi,3\nEd,4\nFay,5\nAnn,{total}\n", Saved("highscore.dat"));
 		Assert.StartsWith("0\n0\n0\n", Saved("buildAnn.dat"));
 	}
 

@@ -110,6 +110,12 @@ public class TitleTests : GameTest
 		Do("click theProfile.player3");
 		Do("wait 1.8");
 		Assert.Equal(1f, t.theNewplayer.transform.localScale.x, 3);
+		Do("type theNewplayer.txtName Cy");
+		Do("click theNewplayer.btnOk");
+		Do("click changeprofile");
+		Do("wait 1.1");
+		Assert.Equal("Cy", p.player3.desc.text);
+		Assert.True(Clickable(p.player3.btnDel) && p.player3.btnDel.theSprite.renderer.enabled);
 		Do("click theProfile.player1");
 		Do("wait 3.4");
 		Assert.Equal("Ann", Saved("currplay.dat"));

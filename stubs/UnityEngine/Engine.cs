@@ -126,6 +126,11 @@ namespace UnityEngine
 			return c;
 		}
 
+		internal static void StopCoroutines(MonoBehaviour owner)
+		{
+			foreach (Coroutine c in coroutines) if (c.owner == owner) c.done = true;
+		}
+
 		static void Advance(Coroutine c)
 		{
 			c.waitFor = null; c.resumeAt = 0; c.resumeFrame = 0;

@@ -153,6 +153,7 @@ namespace UnityEngine
 			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
