@@ -686,7 +686,7 @@ public class MainGameScript : MonoBehaviour {
 						// a drop of 3 rows takes 3*0.07+0.2 = 0.41 s.
 						isBounce=board[i,j].getJewel().getBounce();
 						board[i,j].emptyJewel();
-					}else if(board[i,j].getStatus()==tile.tileStatus.normal) {
+					}else if(board[i,j].getStatus()==tile.tileStatus.idle) {
 						// Finds the lowest waiting tile below this jewel. The jewel moves there,
 						// the target becomes waiting1 (in flight), and the source becomes waiting,
 						// so the same pass can fill the source from higher up.
@@ -819,12 +819,12 @@ public class MainGameScript : MonoBehaviour {
 					// j<tiley-4 is checked after board[i,j] but before j+4, so indexing stays in
 					// bounds. Only normal and frozen jewels match, while items and stones break a
 					// run.
-					if(board[i,j].getStatus()==tile.tileStatus.normal
+					if(board[i,j].getStatus()==tile.tileStatus.idle
 						&& j<tiley-4
-						&& board[i,j+1].getStatus()==tile.tileStatus.normal
-						&& board[i,j+2].getStatus()==tile.tileStatus.normal
-						&& board[i,j+3].getStatus()==tile.tileStatus.normal
-						&& board[i,j+4].getStatus()==tile.tileStatus.normal
+						&& board[i,j+1].getStatus()==tile.tileStatus.idle
+						&& board[i,j+2].getStatus()==tile.tileStatus.idle
+						&& board[i,j+3].getStatus()==tile.tileStatus.idle
+						&& board[i,j+4].getStatus()==tile.tileStatus.idle
 						&& board[i,j].getJewelType()==board[i,j+1].getJewelType()
 						&& board[i,j].getJewelType()==board[i,j+2].getJewelType()
 						&& board[i,j].getJewelType()==board[i,j+3].getJewelType()
@@ -851,11 +851,11 @@ public class MainGameScript : MonoBehaviour {
 					}
 				}
 				for(int j=0;j<tiley;j++) {
-					if(board[i,j].getStatus()==tile.tileStatus.normal
+					if(board[i,j].getStatus()==tile.tileStatus.idle
 						&& j<tiley-3
-						&& board[i,j+1].getStatus()==tile.tileStatus.normal
-						&& board[i,j+2].getStatus()==tile.tileStatus.normal
-						&& board[i,j+3].getStatus()==tile.tileStatus.normal
+						&& board[i,j+1].getStatus()==tile.tileStatus.idle
+						&& board[i,j+2].getStatus()==tile.tileStatus.idle
+						&& board[i,j+3].getStatus()==tile.tileStatus.idle
 						&& board[i,j].getJewelType()==board[i,j+1].getJewelType()
 						&& board[i,j].getJewelType()==board[i,j+2].getJewelType()
 						&& board[i,j].getJewelType()==board[i,j+3].getJewelType()) {
@@ -875,10 +875,10 @@ public class MainGameScript : MonoBehaviour {
 					}
 				}
 				for(int j=0;j<tiley;j++) {
-					if(board[i,j].getStatus()==tile.tileStatus.normal
+					if(board[i,j].getStatus()==tile.tileStatus.idle
 						&& j<tiley-2
-						&& board[i,j+1].getStatus()==tile.tileStatus.normal
-						&& board[i,j+2].getStatus()==tile.tileStatus.normal
+						&& board[i,j+1].getStatus()==tile.tileStatus.idle
+						&& board[i,j+2].getStatus()==tile.tileStatus.idle
 						&& board[i,j].getJewelType()==board[i,j+1].getJewelType()
 						&& board[i,j].getJewelType()==board[i,j+2].getJewelType()) {
 						if(board[i,j].getJewel().getVariant()==jewel.jewelVariant.normal
@@ -897,12 +897,12 @@ public class MainGameScript : MonoBehaviour {
 
 			for(int i=0;i<tiley;i++) {
 				for(int j=0;j<tilex;j++) {
-					if(board[j,i].getStatus()==tile.tileStatus.normal
+					if(board[j,i].getStatus()==tile.tileStatus.idle
 						&& j<tilex-4
-						&& board[j+1,i].getStatus()==tile.tileStatus.normal
-						&& board[j+2,i].getStatus()==tile.tileStatus.normal
-						&& board[j+3,i].getStatus()==tile.tileStatus.normal
-						&& board[j+4,i].getStatus()==tile.tileStatus.normal
+						&& board[j+1,i].getStatus()==tile.tileStatus.idle
+						&& board[j+2,i].getStatus()==tile.tileStatus.idle
+						&& board[j+3,i].getStatus()==tile.tileStatus.idle
+						&& board[j+4,i].getStatus()==tile.tileStatus.idle
 						&& board[j,i].getJewelType()==board[j+1,i].getJewelType()
 						&& board[j,i].getJewelType()==board[j+2,i].getJewelType()
 						&& board[j,i].getJewelType()==board[j+3,i].getJewelType()
@@ -925,11 +925,11 @@ public class MainGameScript : MonoBehaviour {
 					}
 				}
 				for(int j=0;j<tilex;j++) {
-					if(board[j,i].getStatus()==tile.tileStatus.normal
+					if(board[j,i].getStatus()==tile.tileStatus.idle
 						&& j<tilex-3
-						&& board[j+1,i].getStatus()==tile.tileStatus.normal
-						&& board[j+2,i].getStatus()==tile.tileStatus.normal
-						&& board[j+3,i].getStatus()==tile.tileStatus.normal
+						&& board[j+1,i].getStatus()==tile.tileStatus.idle
+						&& board[j+2,i].getStatus()==tile.tileStatus.idle
+						&& board[j+3,i].getStatus()==tile.tileStatus.idle
 						&& board[j,i].getJewelType()==board[j+1,i].getJewelType()
 						&& board[j,i].getJewelType()==board[j+2,i].getJewelType()
 						&& board[j,i].getJewelType()==board[j+3,i].getJewelType()) {
@@ -949,10 +949,10 @@ public class MainGameScript : MonoBehaviour {
 					}
 				}
 				for(int j=0;j<tilex;j++) {
-					if(board[j,i].getStatus()==tile.tileStatus.normal
+					if(board[j,i].getStatus()==tile.tileStatus.idle
 						&& j<tilex-2
-						&& board[j+1,i].getStatus()==tile.tileStatus.normal
-						&& board[j+2,i].getStatus()==tile.tileStatus.normal
+						&& board[j+1,i].getStatus()==tile.tileStatus.idle
+						&& board[j+2,i].getStatus()==tile.tileStatus.idle
 						&& board[j,i].getJewelType()==board[j+1,i].getJewelType()
 						&& board[j,i].getJewelType()==board[j+2,i].getJewelType()) {
 						if(board[j,i].getJewel().getVariant()==jewel.jewelVariant.normal
@@ -1336,7 +1336,7 @@ public class MainGameScript : MonoBehaviour {
 	public bool getPaused() {return isPaused;}
 	
 	public IEnumerator startAmulet() {
-		// The charged attack fires 24 missiles 0.2 s apart at random normal, non-item tiles.
+		// The charged attack fires 24 missiles 0.2 s apart at random idle, non-item tiles.
 		// Power-up use and the amulet meter are locked until it ends.
 		int hits=24;
 
@@ -1355,13 +1355,13 @@ public class MainGameScript : MonoBehaviour {
 			
 			while(sudahada) {
 				
-				// This busy-loops with no yield until it hits a valid tile. A board with no normal
+				// This busy-loops with no yield until it hits a valid tile. A board with no idle
 				// non-item tile would hang the frame.
 				while(!targetidle) {
 					x=UnityEngine.Random.Range(0,tilex);
 					y=UnityEngine.Random.Range(0,tiley);
 					target=board[x,y];
-					if(target.getStatus()==tile.tileStatus.normal 
+					if(target.getStatus()==tile.tileStatus.idle 
 						&& target.getJewel().getVariant()!=jewel.jewelVariant.item) {
 						targetidle=true;
 					}
@@ -1420,7 +1420,7 @@ public class MainGameScript : MonoBehaviour {
 		Destroy(hit2.gameObject,2f);
 		yield return new WaitForSeconds(0.3f);
 		// Checked again after the flight, because the tile may have changed during it.
-		if(target.getJewel() && target.getStatus()==tile.tileStatus.normal && target.getJewel().getVariant()!=jewel.jewelVariant.item)
+		if(target.getJewel() && target.getStatus()==tile.tileStatus.idle && target.getJewel().getVariant()!=jewel.jewelVariant.item)
 			createMatch1(target.getJewel());
 		yield return new WaitForSeconds(0.7f);
 		hit.Stop();
@@ -1474,7 +1474,7 @@ public class MainGameScript : MonoBehaviour {
 			for(int i=0;i<tilex;i++) {
 				for(int j=0;j<tiley;j++) {
 					if(board[i,j].getTileType()==tile.tileType.hidden) continue;
-					if(board[i,j].getStatus()!=tile.tileStatus.normal) {
+					if(board[i,j].getStatus()!=tile.tileStatus.idle) {
 						isidle=false;
 						break;
 					}
@@ -1577,7 +1577,7 @@ public class MainGameScript : MonoBehaviour {
 				// bottom. The index i-j1+j stays between 0 and i.
 				int j1=tiley-1;
 				for(int j=j1;j>=tiley-i-1;j--) {
-					if(board[i-j1+j,j].getStatus()==tile.tileStatus.normal ) {
+					if(board[i-j1+j,j].getStatus()==tile.tileStatus.idle ) {
 						jewel theJewel=board[i-j1+j,j].getJewel();
 						if(theJewel!=null)
 						if(theJewel.getVariant()==jewel.jewelVariant.normal || theJewel.getVariant()==jewel.jewelVariant.frozen) {
@@ -1591,7 +1591,7 @@ public class MainGameScript : MonoBehaviour {
 			for(int i=tilex-1;i>=1;i--) {
 				int i1=i-1;
 				for(int j=i1;j>=0;j--) {
-					if(board[tilex-1-i1+j,j].getStatus()==tile.tileStatus.normal ) {
+					if(board[tilex-1-i1+j,j].getStatus()==tile.tileStatus.idle ) {
 						jewel theJewel=board[tilex-1-i1+j,j].getJewel();
 						if(theJewel!=null)
 						if(theJewel.getVariant()==jewel.jewelVariant.normal || theJewel.getVariant()==jewel.jewelVariant.frozen) {
@@ -1607,7 +1607,7 @@ public class MainGameScript : MonoBehaviour {
 				// The loop bound uses tiley for the x index, which only works because the board is
 				// square (11 by 11).
 				for(int i=0;i<tiley;i++) {
-					if(board[i,j].getStatus()==tile.tileStatus.normal ) {
+					if(board[i,j].getStatus()==tile.tileStatus.idle ) {
 						if(board[i,j].getTileType()==tile.tileType.red || board[i,j].getTileType()==tile.tileType.blue) {
 							board[i,j].shine();
 						}

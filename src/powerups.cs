@@ -122,7 +122,7 @@ public class powerups : MonoBehaviour {
 			for(int y=y1;y<=y2;y++)
 			{if((x>=0)&&(x<mgs.getTileX())&&(y>=0)&&(y<mgs.getTileY())){
 					if(board[x,y].getJewel()==null){continue;}
-					if((board[x,y].getStatus()==tile.tileStatus.open)&&(board[x,y].getJewel().getVariant()!=jewel.jewelVariant.item))
+					if((board[x,y].getStatus()==tile.tileStatus.idle)&&(board[x,y].getJewel().getVariant()!=jewel.jewelVariant.item))
 					{
 					mgs.createMatch1(board[x,y].getJewel());
 			}}}
@@ -163,7 +163,7 @@ public class powerups : MonoBehaviour {
 			if(board[i,posy].getStatus()==tile.tileStatus.hidden){continue;}
 			jewel thejewel=board[i,posy].getJewel();
 			if(thejewel==null){continue;}
-			if((board[i,posy].getStatus()==tile.tileStatus.open)&&(board[i,posy].getJewel().getVariant()!=jewel.jewelVariant.item))
+			if((board[i,posy].getStatus()==tile.tileStatus.idle)&&(board[i,posy].getJewel().getVariant()!=jewel.jewelVariant.item))
 			{
 				mgs.createMatch1(thejewel);
 				yield return new WaitForSeconds(0.03f);
@@ -196,7 +196,7 @@ public class powerups : MonoBehaviour {
 			{
 				if(board[x,y].getStatus()==tile.tileStatus.hidden){continue;}
 				if(board[x,y].getJewel()==null){continue;}
-				if((board[x,y].getStatus()==tile.tileStatus.open)&&(board[x,y].getJewel().getVariant()!=jewel.jewelVariant.item)
+				if((board[x,y].getStatus()==tile.tileStatus.idle)&&(board[x,y].getJewel().getVariant()!=jewel.jewelVariant.item)
 				   &&(board[x,y].getJewelType()==thejewel1.getJewelType()))
 				{
 					jewel thejewel=board[x,y].getJewel();
@@ -234,7 +234,7 @@ public class powerups : MonoBehaviour {
 			if(board[i,posy].getStatus()!=tile.tileStatus.hidden)
 			{
 			jewel thejewel=board[i,posy].getJewel();
-			if((thejewel!=null)&&(board[i,posy].getStatus()==tile.tileStatus.open)&&(thejewel.getVariant()!=jewel.jewelVariant.item))
+			if((thejewel!=null)&&(board[i,posy].getStatus()==tile.tileStatus.idle)&&(thejewel.getVariant()!=jewel.jewelVariant.item))
 			{
 				mgs.createPuFx(thejewel,4);
 				matchjewels.Add(thejewel);
@@ -249,7 +249,7 @@ public class powerups : MonoBehaviour {
 				jewel thejewel2=board[posx,i].getJewel();
 				if(thejewel2==null){continue;}		
 
-				if((board[posx,i].getStatus()==tile.tileStatus.open)&&(thejewel2.getVariant()!=jewel.jewelVariant.item))
+				if((board[posx,i].getStatus()==tile.tileStatus.idle)&&(thejewel2.getVariant()!=jewel.jewelVariant.item))
 				{
 					mgs.createPuFx(thejewel2,4);
 					matchjewels.Add(thejewel2);

@@ -11,7 +11,7 @@ public class tile : MonoBehaviour {
 	
 	public enum tileType {white,blue,red,hidden};
 	//slot tile status
-	public enum tileStatus{idle,empty,waiting,waiting1,swapping,preswap,clearing,hidden,normal=idle,open=idle};
+	public enum tileStatus{idle,empty,waiting,waiting1,swapping,preswap,clearing,hidden};
 	
 	private tileStatus status;
 	
