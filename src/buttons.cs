@@ -168,7 +168,7 @@ public class buttons : MonoBehaviour {
 				break;
 			case buttonType.skip:
 				gameObject.layer = 2;
-				StartCoroutine(introScript.Instance.LoadMap());
+				StartCoroutine(introScript.Instance.LoadTitle());
 				break;			
 			case buttonType.tutorial:
 				tutorials.Instance.tutClose();
@@ -190,7 +190,7 @@ public class buttons : MonoBehaviour {
 				break;
 			case buttonType.ending:
 				gameObject.layer = 2;
-				StartCoroutine(endScript.Instance.LoadMap());
+				StartCoroutine(endScript.Instance.LoadTitle());
 				break;
 		}
 	}

@@ -4,7 +4,7 @@ using Holoville.HOTween;
 
 /// <summary>
 /// Ending scene: fades the title music in under a transition, zooms the image while subtitles
-/// cycle, then fades in the end text. LoadMap leaves for the title screen.
+/// cycle, then fades in the end text. LoadTitle leaves for the title screen.
 /// </summary>
 public class endScript : MonoBehaviour {
 	public tk2dSprite intro;
@@ -109,7 +109,7 @@ public class endScript : MonoBehaviour {
 		HOTween.To(endText, 2.0f, parms2);
 	}
 	
-	public IEnumerator LoadMap()
+	public IEnumerator LoadTitle()
 	{	
 		// The end text is destroyed first so the Start tween cannot keep fading it during the exit
 		// transition.

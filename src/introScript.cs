@@ -4,7 +4,7 @@ using Holoville.HOTween;
 
 /// <summary>
 /// Narrated intro: four voiced scenes with pans, zooms and timed subtitles, then an automatic move
-/// to the title screen. LoadMap is the early exit when skipping.
+/// to the title screen. LoadTitle is the early exit when skipping.
 /// </summary>
 public class introScript : MonoBehaviour {
 	public tk2dSprite intro;
@@ -151,7 +151,7 @@ public class introScript : MonoBehaviour {
 		
 		subs.text = string.Empty;
 		
-		// The Li Yuan sprite is destroyed once its scene ends, and LoadMap never touches it, so a
+		// The Li Yuan sprite is destroyed once its scene ends, and LoadTitle never touches it, so a
 		// skip after this point stays valid.
 		Destroy(liyuan.gameObject);
 		
@@ -209,7 +209,7 @@ public class introScript : MonoBehaviour {
 		
 		soundmanager.Instance.setMusicVolume(fs.getMusicVol());
 		
-		// Skip is disabled before the closing transition so LoadMap cannot start a second
+		// Skip is disabled before the closing transition so LoadTitle cannot start a second
 		// transition and load alongside this one.
 		skip.gameObject.layer = 2;//disable skip
 		
@@ -224,7 +224,7 @@ public class introScript : MonoBehaviour {
 		Application.LoadLevel("title");
 	}
 	
-	public IEnumerator LoadMap()
+	public IEnumerator LoadTitle()
 	{	
 		// Ends the running Start sequence, so no later narration or subtitle starts.
 		StopAllCoroutines();
