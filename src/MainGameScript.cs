@@ -513,8 +513,8 @@ public class MainGameScript : MonoBehaviour {
 		}
 
 		string[] lines=File.ReadAllLines(lvldatafile);
-		int i_=0;
-		int i__=tilex-1;
+		int leftCol=0;
+		int rightCol=tilex-1;
 		for(int i=0;i<tilex;i++) {
 			for(int j=0;j<tiley;j++) {
 			// Level files list the top row first, so row j of the board comes from line tiley-j-1.
@@ -535,32 +535,32 @@ public class MainGameScript : MonoBehaviour {
 		TweenParms parms=new TweenParms().Prop("color",new Color(1f,1f,1f,1f)).Ease(EaseType.EaseOutQuad);
 		HOTween.To(frame,6f,parms);
 		
-		// The tiles are revealed in a snake order. Even passes walk columns from the left with i_,
-		// odd passes from the right with i__, and the two indexes meet in the middle after tilex
-		// passes.
+		// The tiles are revealed in a snake order. Even passes walk columns from the left with
+		// leftCol, odd passes from the right with rightCol, and the two indexes meet in the middle
+		// after tilex passes.
 		for(int i=0;i<tilex;i++) {
 			if(i%2==0) {
 				for(int j=tiley-1;j>=0;j--) {
-					if(board[i_,j].getTileType()==tile.tileType.hidden) continue;
-					board[i_,j].thesprite.transform.rotation=Quaternion.Euler(new Vector3(-45,-180,-45));
+					if(board[leftCol,j].getTileType()==tile.tileType.hidden) continue;
+					board[leftCol,j].thesprite.transform.rotation=Quaternion.Euler(new Vector3(-45,-180,-45));
 					parms=new TweenParms().Prop("rotation",new PlugQuaternion(new Vector3(0f,0f,0f),EaseType.EaseOutQuad).Beyond360(false));
-					HOTween.To(board[i_,j].thesprite.transform,0.7f,parms);
+					HOTween.To(board[leftCol,j].thesprite.transform,0.7f,parms);
 					parms=new TweenParms().Prop("color",new Color(1f,1f,1f,1f)).Ease(EaseType.EaseOutCubic);
-					HOTween.To(board[i_,j].thesprite,0.6f,parms);
+					HOTween.To(board[leftCol,j].thesprite,0.6f,parms);
 					yield return new WaitForSeconds(0.01f);
 				}
-				i_++;
+				leftCol++;
 			}else {
 				for(int j=tiley-1;j>=0;j--) {
-					if(board[i__,j].getTileType()==tile.tileType.hidden) continue;
-					board[i__,j].thesprite.transform.rotation=Quaternion.Euler(new Vector3(-45f,180f,45f));
+					if(board[rightCol,j].getTileType()==tile.tileType.hidden) continue;
+					board[rightCol,j].thesprite.transform.rotation=Quaternion.Euler(new Vector3(-45f,180f,45f));
 					parms=new TweenParms().Prop("rotation",new PlugQuaternion(new Vector3(0f,0f,0f),EaseType.EaseOutQuad).Beyond360(false));
-					HOTween.To(board[i__,j].thesprite.transform,0.7f,parms);
+					HOTween.To(board[rightCol,j].thesprite.transform,0.7f,parms);
 					parms=new TweenParms().Prop("color",new Color(1f,1f,1f,1f)).Ease(EaseType.EaseOutCubic);
-					HOTween.To(board[i__,j].thesprite,0.6f,parms);
+					HOTween.To(board[rightCol,j].thesprite,0.6f,parms);
 					yield return new WaitForSeconds(0.01f);
 				}
-				i__--;
+				rightCol--;
 			}
 		}
 
@@ -981,7 +981,7 @@ public class MainGameScript : MonoBehaviour {
 				// branch.
 				if(ctr>3) {
 					StartCoroutine(tut.showTutEnum(3));
-					int i_=0;
+					int order=0;
 					cascadeCount++;
 					if(cascadeCount>1) {
 						// matchjewels[2] and [1] are indexes into the whole list, not into this
@@ -992,32 +992,32 @@ public class MainGameScript : MonoBehaviour {
 					foreach(jewel thejewel in matchjewels){
 						if(thejewel.getJewelType()==jeweltype) {
 							thejewel.setMatch4();
-							thejewel.setMatchDelay(i_);
+							thejewel.setMatchDelay(order);
 							// clearTile must run before the status becomes empty, because it
 							// changes the tile colour that cekWin reads.
 							clearTile(thejewel.getTile());
 							thejewel.getTile().setStatus(tile.tileStatus.empty);
 							setScore(cascadeCount*baseScore*2,thejewel.transform.position+new Vector3(0f,0f,-1f));
 							thejewel.matchAnim();
-							i_++;
+							order++;
 						}					
 					}
 				}else if(ctr==3) {
-					int i_=0;
+					int order=0;
 					cascadeCount++;
 					if(cascadeCount>1) {
 						StartCoroutine(showCascadefx(matchjewels[1]));
 					}else soundmanager.Instance.match1.Play();
 					foreach(jewel thejewel in matchjewels){
 						if(thejewel.getJewelType()==jeweltype) {
-							if(i_==0) thejewel.setMatchDir(-1);
-							else if(i_==1) thejewel.setMatchDir(0);
+							if(order==0) thejewel.setMatchDir(-1);
+							else if(order==1) thejewel.setMatchDir(0);
 							else thejewel.setMatchDir(1);
 							clearTile(thejewel.getTile());
 							thejewel.getTile().setStatus(tile.tileStatus.empty);
 							setScore(cascadeCount*baseScore,thejewel.transform.position+new Vector3(0f,0f,-1f));
 							thejewel.matchAnim();
-							i_++;
+							order++;
 						}					
 					}
 				}
@@ -1070,39 +1070,39 @@ public class MainGameScript : MonoBehaviour {
 		TweenParms parms=new TweenParms().Prop("color",new Color(1f,1f,1f,0f)).Ease(EaseType.EaseOutQuad);
 		HOTween.To(frame,4f,parms);
 		
-		int i_=0;
-		int i__=tilex-1;
+		int leftCol=0;
+		int rightCol=tilex-1;
 		for(int i=0;i<tilex;i++) {
 			if(i%2==0) {
 				for(int j=tiley-1;j>=0;j--) {
-					if(board[i_,j].getTileType()==tile.tileType.hidden) continue;
-					jewel thejewel=board[i_,j].getJewel();
+					if(board[leftCol,j].getTileType()==tile.tileType.hidden) continue;
+					jewel thejewel=board[leftCol,j].getJewel();
 					parms=new TweenParms().Prop("rotation",new PlugQuaternion(new Vector3(-45,-90,-45),EaseType.EaseOutQuad).Beyond360(true));
-					HOTween.To(board[i_,j].thesprite.transform,0.8f,parms);
+					HOTween.To(board[leftCol,j].thesprite.transform,0.8f,parms);
 					parms=new TweenParms().Prop("color",new Color(1f,1f,1f,0f)).Ease(EaseType.Linear);
-					HOTween.To(board[i_,j].thesprite,0.7f,parms);
+					HOTween.To(board[leftCol,j].thesprite,0.7f,parms);
 					parms=new TweenParms().Prop("color",new Color(1f,1f,1f,0f)).Ease(EaseType.EaseOutQuad);
 					HOTween.To(thejewel.thesprite,1f,parms);
 					if(thejewel.getFX()) thejewel.getFX().Stop();
 					if(thejewel.getVariant()==jewel.jewelVariant.frozen) Destroy(thejewel.theFrozenSprite.gameObject);
 					yield return new WaitForSeconds(0.01f);
 				}
-				i_++;
+				leftCol++;
 			}else {
 				for(int j=tiley-1;j>=0;j--) {
-					if(board[i__,j].getTileType()==tile.tileType.hidden) continue;
-					jewel thejewel=board[i__,j].getJewel();
+					if(board[rightCol,j].getTileType()==tile.tileType.hidden) continue;
+					jewel thejewel=board[rightCol,j].getJewel();
 					parms=new TweenParms().Prop("rotation",new PlugQuaternion(new Vector3(-45f,90,45),EaseType.EaseOutQuad).Beyond360(true));
-					HOTween.To(board[i__,j].thesprite.transform,0.8f,parms);
+					HOTween.To(board[rightCol,j].thesprite.transform,0.8f,parms);
 					parms=new TweenParms().Prop("color",new Color(1f,1f,1f,0f)).Ease(EaseType.Linear);
-					HOTween.To(board[i__,j].thesprite,0.7f,parms);
+					HOTween.To(board[rightCol,j].thesprite,0.7f,parms);
 					parms=new TweenParms().Prop("color",new Color(1f,1f,1f,0f)).Ease(EaseType.EaseOutQuad);
 					HOTween.To(thejewel.thesprite,1f,parms);
 					if(thejewel.getFX()) thejewel.getFX().Stop();
 					if(thejewel.getVariant()==jewel.jewelVariant.frozen) Destroy(thejewel.theFrozenSprite.gameObject);
 					yield return new WaitForSeconds(0.01f);
 				}
-				i__--;
+				rightCol--;
 			}
 			yield return new WaitForSeconds(0.01f);
 		}
@@ -2190,41 +2190,41 @@ public class MainGameScript : MonoBehaviour {
 	/// "1".
 	/// </summary>
 	public string getSpriteno(int jewelType) {
-		string param="1";
+		string spriteno="1";
 		if(currLevel<=10)
-			param=(jewelType).ToString();		
+			spriteno=(jewelType).ToString();		
 		else if(currLevel<=20) {
-			if(jewelType==1)param="1";
-			else if(jewelType==2)param="6";
-			else if(jewelType==3)param="7";
-			else if(jewelType==4)param="4";
-			else if(jewelType==5)param="9";
+			if(jewelType==1)spriteno="1";
+			else if(jewelType==2)spriteno="6";
+			else if(jewelType==3)spriteno="7";
+			else if(jewelType==4)spriteno="4";
+			else if(jewelType==5)spriteno="9";
 		}else if(currLevel<=30) {
-			if(jewelType==1)param="8";
-			else if(jewelType==2)param="6";
-			else if(jewelType==3)param="7";
-			else if(jewelType==4)param="4";
-			else if(jewelType==5)param="9";
+			if(jewelType==1)spriteno="8";
+			else if(jewelType==2)spriteno="6";
+			else if(jewelType==3)spriteno="7";
+			else if(jewelType==4)spriteno="4";
+			else if(jewelType==5)spriteno="9";
 		}else if(currLevel<=40) {
-			if(jewelType==1)param="8";
-			else if(jewelType==2)param="3";
-			else if(jewelType==3)param="10";
-			else if(jewelType==4)param="4";
-			else if(jewelType==5)param="5";
+			if(jewelType==1)spriteno="8";
+			else if(jewelType==2)spriteno="3";
+			else if(jewelType==3)spriteno="10";
+			else if(jewelType==4)spriteno="4";
+			else if(jewelType==5)spriteno="5";
 		}else if(currLevel<=50) {
-			if(jewelType==1)param="1";
-			else if(jewelType==2)param="2";
-			else if(jewelType==3)param="10";
-			else if(jewelType==4)param="4";
-			else if(jewelType==5)param="11";
+			if(jewelType==1)spriteno="1";
+			else if(jewelType==2)spriteno="2";
+			else if(jewelType==3)spriteno="10";
+			else if(jewelType==4)spriteno="4";
+			else if(jewelType==5)spriteno="11";
 		}else if(currLevel<=60) {
-			if(jewelType==1)param="6";
-			else if(jewelType==2)param="12";
-			else if(jewelType==3)param="7";
-			else if(jewelType==4)param="4";
-			else if(jewelType==5)param="11";
+			if(jewelType==1)spriteno="6";
+			else if(jewelType==2)spriteno="12";
+			else if(jewelType==3)spriteno="7";
+			else if(jewelType==4)spriteno="4";
+			else if(jewelType==5)spriteno="11";
 		}
-		return param;
+		return spriteno;
 	}
 
 	/// <summary>

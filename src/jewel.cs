@@ -242,26 +242,26 @@ public class jewel : MonoBehaviour {
 	
 	/// <summary>
 	/// This runs when a fall or spawn tween ends. An item or stone that has come to rest with only
-	/// hidden tiles above it, or in row 0, is removed: an item counts toward the win goal and a
+	/// hidden tiles below it, or in row 0, is removed: an item counts toward the win goal and a
 	/// stone is destroyed. Otherwise the tile goes back to idle, and the per-drop flags are cleared
 	/// so that the next fall starts fresh.
 	/// </summary>
 	public void moveComplete () {
 		if (variant == jewelVariant.item || variant == jewelVariant.stone) {
 			MainGameScript mg = MainGameScript.Instance;
-			bool bagas = true;
-			// In row 0 the loop is skipped, so bagas stays true and the item or stone is removed.
+			bool atBottom = true;
+			// In row 0 the loop is skipped, so atBottom stays true and the item or stone is removed.
 			if (thetile.getPosY () > 0) {
 				int posy = thetile.getPosY ();
 				int posx = thetile.getPosX ();
 				for (int i = posy-1; i >=0; i--) {
 					if (mg.getBoard()[posx,i].getTileType () != tile.tileType.hidden) {
-						bagas = false;
+						atBottom = false;
 						break;
 					}
 				}
 			}
-			if (bagas) {
+			if (atBottom) {
 				thetile.setStatus (tile.tileStatus.empty);
 				if (variant == jewelVariant.item) {
 					mg.reduceItemWin (this);
@@ -531,24 +531,24 @@ public class jewel : MonoBehaviour {
 			firstTile.setStatus(tile.tileStatus.idle);
 			thisTile.setStatus(tile.tileStatus.idle);
 
-			// An item or stone swapped into a column is removed only when every tile above it, up
-			// to row 0, is hidden, meaning it sits at the top of the visible column. The same
+			// An item or stone swapped into a column is removed only when every tile below it, down
+			// to row 0, is hidden, meaning it sits at the bottom of the visible column. The same
 			// check appears in moveComplete.
 			if (variant == jewelVariant.item || variant == jewelVariant.stone) {
 				// bakalan destroy
-				bool bagas = true;
+				bool atBottom = true;
 				tile xtile = getTile();
 				if (xtile.getPosY () > 0) {
 					int posy = xtile.getPosY ();
 					int posx = xtile.getPosX ();
 					for (int i = posy-1; i >=0; i--) {
 						if (mg.getBoard()[posx,i].getTileType () != tile.tileType.hidden) {
-							bagas = false;
+							atBottom = false;
 							break;
 						}
 					}
 				}
-				if (bagas) {
+				if (atBottom) {
 					xtile.setStatus (tile.tileStatus.empty);
 					if (variant == jewelVariant.item) {
 						mg.reduceItemWin (this);
@@ -562,19 +562,19 @@ public class jewel : MonoBehaviour {
 
 			if (first.getVariant () == jewelVariant.item || first.getVariant () == jewelVariant.stone) {
 				// bakalan destroy
-				bool bagas = true;
+				bool atBottom = true;
 				tile xtile = first.getTile();
 				if (xtile.getPosY () > 0) {
 					int posy = xtile.getPosY ();
 					int posx = xtile.getPosX ();
 					for (int i = posy-1; i >=0; i--) {
 						if (mg.getBoard()[posx,i].getTileType () != tile.tileType.hidden) {
-							bagas = false;
+							atBottom = false;
 							break;
 						}
 					}
 				}
-				if (bagas) {
+				if (atBottom) {
 					xtile.setStatus (tile.tileStatus.empty);
 					if (first.getVariant () == jewelVariant.item) {
 						mg.reduceItemWin (first);
