@@ -7,7 +7,7 @@ public class CFX_ShurikenThreadFix : MonoBehaviour
 
 	void OnEnable()
 	{
-		systems = GetComponentsInChildren<ParticleSystem> () as ParticleSystem[];
+		systems = GetComponentsInChildren<ParticleSystem> ();
 		foreach (ParticleSystem ps in systems) 
 		{
 			ps.enableEmission = false;			

@@ -326,7 +326,7 @@ public class MainGameScript : MonoBehaviour {
 		fs.readTutSeq();
 		fs.getOptions();
 		
-		isZen=(fs.getZen()==1?true:false);
+		isZen=fs.getZen()==1;
 		currLevel=fs.getLevel();
 		scoretotal=fs.getScoreTotal();
 		
@@ -1524,9 +1524,8 @@ public class MainGameScript : MonoBehaviour {
 	public void reduceItemWin(jewel thejewel) {
 		if(tut.getSeq()==5)tut.tutClose();
 
-		TweenParms parms=new TweenParms();
 		thejewel.transform.position=thejewel.transform.position+new Vector3(0f,0,-1);
-		parms=new TweenParms().Prop("position",itempos.transform.position+new Vector3(0f,0f,-2f)).Ease(EaseType.EaseInOutBack);
+		TweenParms parms=new TweenParms().Prop("position",itempos.transform.position+new Vector3(0f,0f,-2f)).Ease(EaseType.EaseInOutBack);
 
 		HOTween.To(thejewel.transform,3f,parms);
 		parms=new TweenParms().Prop("rotation",new PlugQuaternion(new Vector3(0,0,360f),EaseType.EaseInOutCubic).Beyond360(true));
@@ -2192,7 +2191,7 @@ public class MainGameScript : MonoBehaviour {
 	public string getSpriteno(int jewelType) {
 		string spriteno="1";
 		if(currLevel<=10)
-			spriteno=(jewelType).ToString();		
+			spriteno=jewelType.ToString();		
 		else if(currLevel<=20) {
 			if(jewelType==1)spriteno="1";
 			else if(jewelType==2)spriteno="6";

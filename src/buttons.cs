@@ -69,11 +69,9 @@ public class buttons : MonoBehaviour {
 	void OnMouseDown()
 	{
 		soundmanager.Instance.button_click.Play();
-		string sprite2;
-		sprite2 = spriteoriginal + "_click";
 		if(isAnimation == false){ 
 			if(theType != buttonType.changeplayer){
-				theSprite.SetSprite(sprite2);
+				theSprite.SetSprite(spriteoriginal + "_click");
 			}
 		}else{
 			theanimation.Play(animori+"_click");
@@ -227,10 +225,8 @@ public class buttons : MonoBehaviour {
 	void OnMouseEnter()
 	{
 		soundmanager.Instance.button_over.Play();
-		string sprite2;
 		if(isAnimation == false){
-			sprite2 = spriteoriginal + "_over";
-			theSprite.SetSprite(sprite2);
+			theSprite.SetSprite(spriteoriginal + "_over");
 		}else{
 			theanimation.Play(animori+"_over");
 		}

@@ -132,10 +132,8 @@ public class jewel : MonoBehaviour {
 	/// </summary>
 	public void setJewelType (int t)
 	{
-		string no = string.Empty;
 		jewelType = t;
-		no = MainGameScript.Instance.getSpriteno(t);
-		spritename = "jewel" + no;
+		spritename = "jewel" + MainGameScript.Instance.getSpriteno(t);
 		thesprite.SetSprite (spritename);
 		variant = jewelVariant.normal;
 	}
@@ -600,11 +598,8 @@ public class jewel : MonoBehaviour {
 		tile t2 = thetile;
 		MainGameScript mg = MainGameScript.Instance;
 		tile[,] board = mg.getBoard ();
-		int posx = 0;
-		int posy = 0;
-		
-		posx = t1.getPosX ();
-		posy = t1.getPosY ();
+		int posx = t1.getPosX ();
+		int posy = t1.getPosY ();
 		
 		// The bound is width minus 2 so that i+2 stays inside the board. On a board 8 wide, i runs
 		// 0..5 and the last window checked is columns 5, 6 and 7.

@@ -161,10 +161,10 @@ public class options : MonoBehaviour {
 	{
         fs.getOptions();
         //get fullscreen setting	
-        chkFullScreen.IsOn = fs.getFullScreen() == 1 ? true : false;
+        chkFullScreen.IsOn = fs.getFullScreen() == 1;
 		//get zen setting
-		chkRelaxed.IsOn = fs.getZen() == 1 ? true : false;
-        chkHint.IsOn = fs.getHint() == 1 ? true : false;
+		chkRelaxed.IsOn = fs.getZen() == 1;
+        chkHint.IsOn = fs.getHint() == 1;
 
         sldSound.Value = fs.getSoundVol();
         sldMusic.Value = fs.getMusicVol();

@@ -28,11 +28,11 @@ public class profile : MonoBehaviour {
 		player3.desc.text = (players[2]==string.Empty) ? "New Player" : players[2];
 		player4.desc.text = (players[3]==string.Empty) ? "New Player" : players[3];
 		player5.desc.text = (players[4]==string.Empty) ? "New Player" : players[4];
-		player1.isNew = (players[0]==string.Empty) ? true : false;
-		player2.isNew = (players[1]==string.Empty) ? true : false;
-		player3.isNew = (players[2]==string.Empty) ? true : false;
-		player4.isNew = (players[3]==string.Empty) ? true : false;
-		player5.isNew = (players[4]==string.Empty) ? true : false;
+		player1.isNew = players[0]==string.Empty;
+		player2.isNew = players[1]==string.Empty;
+		player3.isNew = players[2]==string.Empty;
+		player4.isNew = players[3]==string.Empty;
+		player5.isNew = players[4]==string.Empty;
 		
 		// Every delete button is reset to the default layer and shown first, because a slot emptied
 		// on an earlier show keeps layer 2 and a hidden renderer until reset here.
