@@ -1603,9 +1603,7 @@ public class MainGameScript : MonoBehaviour {
 			yield return new WaitForSeconds(3f);
 
 			for(int j=tiley-1;j>=0;j--) {
-				// The loop bound uses tiley for the x index, which only works because the board is
-				// square (11 by 11).
-				for(int i=0;i<tiley;i++) {
+				for(int i=0;i<tilex;i++) {
 					if(board[i,j].getStatus()==tile.tileStatus.idle ) {
 						if(board[i,j].getTileType()==tile.tileType.red || board[i,j].getTileType()==tile.tileType.blue) {
 							board[i,j].shine();

@@ -173,9 +173,9 @@ public class MapGameScript : MonoBehaviour {
 		transstart.GetComponent<Renderer>().material.SetTexture("_MainTex",transgradstart);
 		transstart.GetComponent<Renderer>().material.SetTexture("_ImgTex",transimgstart);
 		transstart.Play();
-		// Passes the value from getPlayer straight back to setPlayer, and getBuild's return value
-		// is thrown away. The calls appear to be made only for their side effects on fs, and they
-		// come before the getLevel and getScoreTotal reads.
+		// Passes the value from getPlayer straight back to setPlayer, then getBuild reads the build
+		// file. Both calls are made for their side effects on fs, and they come before the getLevel
+		// and getScoreTotal reads.
 		fs.setPlayer(fs.getPlayer()); 
 		fs.getBuild();
 		currLevel=fs.getLevel();
@@ -1170,8 +1170,6 @@ public class MapGameScript : MonoBehaviour {
 				if (isbuttonOut)
 					break;
 				if (i>currLevel) {
-					// The Quaternion is built from raw components (270,0,0,0), not from Euler
-					// angles, so Unity normalises it when it's used.
 					ParticleSystem fx = Instantiate(map_fx, lvl.transform.position + new Vector3(0,0,-1), Quaternion.Euler(270, 0, 0)) as ParticleSystem;
 		        	fx.Play();
 					yield return new WaitForSeconds(0.03f);
