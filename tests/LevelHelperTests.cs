@@ -56,7 +56,7 @@ public class LevelHelperTests : GameTest
 		jewel[] cross = Enumerable.Range(0, 11).Select(i => Board.At(i, 9)).Concat(Enumerable.Range(0, 11).Select(i => Board.At(0, i))).ToArray();
 		Do("click thePu3");
 		Board.Click(0, 9);
-		Do("wait 3");
+		WaitUntil(() => cross.All(j => !j), 3);
 		Assert.All(cross, j => Assert.False(j));
 		Assert.Equal(tile.tileType.blue, g.getBoard()[0, 9].getTileType());
 		Assert.Equal(("1", ""), (g.txtbluecnt.text, g.txtredcnt.text));
