@@ -10,7 +10,7 @@ public static class Board
 	static readonly System.Random random = new System.Random();
 	public static bool Visible(int x, int y) { return Tiles[x, y].getTileType() != tile.tileType.hidden; }
 
-	/// <summary>Every visible tile idle with a jewel and the jewels unlocked.</summary>
+	/// <summary>Every visible tile idle with a jewel and the jewels unlocked, and no run left standing.</summary>
 	public static bool Settled()
 	{
 		MainGameScript mg = MainGameScript.Instance;
@@ -18,7 +18,7 @@ public static class Board
 		for (int x = 0; x < 11; x++)
 			for (int y = 0; y < 11; y++)
 				if (Visible(x, y) && (Tiles[x, y].getStatus() != tile.tileStatus.idle || !Tiles[x, y].getJewel())) return false;
-		return true;
+		return !AnyRun();
 	}
 
 	public static void WaitSettled(float most = 20)
